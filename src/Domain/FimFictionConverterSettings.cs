@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Diagnostics;
 using FimFictionConverter.Tools;
 using Galvavel.Ini;
-using lmsda.httpcommunication;
+using syvarix.httpcommunication;
 
 namespace FimFictionConverter.Domain {
     /// <summary>

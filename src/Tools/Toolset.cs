@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using lmsda.httpcommunication;
+using syvarix.httpcommunication;
 using System.Web;
 using System.IO;
 using System.Reflection;

@@ -535,7 +535,7 @@ namespace FimFictionConverter.UI
             {
                 // Unknown and none both show as blank. Any underscore in the status name is shown
                 // as a space.
-                this.lblStatusVal.Invoke(new LabelSetText(this.SetLabelText), this.lblStatusVal, story.Status == FimFictionStoryStatus.Unknown || story.Status == FimFictionStoryStatus.none ? String.Empty : story.Status.ToString().Replace('_', ' '));
+                this.lblStatusVal.Invoke(new LabelSetText(this.SetLabelText), this.lblStatusVal, story.Status == FimFictionStoryStatus.Unknown || story.Status == FimFictionStoryStatus.Not_Set ? String.Empty : story.Status.ToString().Replace('_', ' '));
             }
             if (!this.m_Exiting)
             {
