@@ -178,7 +178,7 @@ namespace FimFictionConverter.Persistence
                         nrOfMatches++;
                 }
             }
-            double result = 0.0;
+            double result = nrOfMatches / nrOfChapters;
             return result;
         }
 
@@ -1003,7 +1003,8 @@ namespace FimFictionConverter.Persistence
                 xml.WriteStartElement("spine");
                 // The spine's toc attribute names the manifest id "ncx" of book.ncx.
                 xml.WriteAttributeString(BASENAME_TOC_HTML, "ncx");
-                this.WriteOpfItemRef(xml, BASENAME_TITLE_HTML);
+                if (hasTitlePage)
+                    this.WriteOpfItemRef(xml, BASENAME_TITLE_HTML);
                 if (this.m_Settings.AddSynopsisPage)
                     this.WriteOpfItemRef(xml, BASENAME_SYNOP_HTML);
                 if (this.m_Settings.AddTOCPage)

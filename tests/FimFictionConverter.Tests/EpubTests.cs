@@ -1,0 +1,222 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using FimFictionConverter.Domain;
+using FimFictionConverter.Persistence;
+using FimFictionConverter.Tools;
+using FimFictionConverter.UI;
+using Ionic.Zip;
+using Xunit;
+
+namespace FimFictionConverter.Tests
+{
+	/// <summary>
+	/// Building the book, from the main window and through FimFicToEpub, against the site stand-in.
+	/// </summary>
+	public class EpubTests : IDisposable
+	{
+		private readonly TestSite m_Site = new TestSite();
+		private readonly string m_Book;
+
+		public EpubTests()
+		{
+			m_Book = Path.Combine(m_Site.Dir, "out", "book.epub");
+			Directory.CreateDirectory(Path.GetDirectoryName(m_Book));
+		}
+
+		public void Dispose()
+		{
+			m_Site.Dispose();
+		}
+
+		private FimFicDownloader Load(int storyId)
+		{
+			FimFicDownloader downloader = m_Site.Downloader(null);
+			Assert.True(downloader.LoadStoryFull(storyId));
+			return downloader;
+		}
+
+		private static XmlDocument Xml(ZipFile zip, string name)
+		{
+			XmlDocument xml = new XmlDocument { XmlResolver = null };
+			using (Stream stream = zip[name].OpenReader())
+				xml.Load(stream);
+			return xml;
+		}
+
+		private static string Text(ZipFile zip, string name)
+		{
+			using (StreamReader reader = new StreamReader(zip[name].OpenReader()))
+				return reader.ReadToEnd();
+		}
+
+		/// <summary>Starts "Build EPUB" in the main window: the save dialog, then the options.</summary>
+		private static void StartBuild(FrmFetchStory form, Ui ui, string path)
+		{
+			ui.OnDialog(dialog => dialog.Text == "Save As", dialog =>
+			{
+				dialog.Controls.OfType<ComboBox>().Single(c => c.Text.EndsWith(".epub")).Text = path;
+				dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+			});
+			ui.OnDialog<FrmConvertToEpub>(convert => Ui.Click(convert, "btnOk"));
+			Ui.Click(form, "btnMakeEpub");
+		}
+
+		[Fact]
+		public void BookIsBuiltFromTheMainWindow()
+		{
+			m_Site.WriteSettings(Toolset.GetSettingsPath());
+			using (Ui ui = new Ui())
+			using (FrmFetchStory form = new FrmFetchStory())
+			{
+				form.Show();
+				Ui.Find<TextBox>(form, "txtIdVal").Text = "1234";
+				Ui.Click(form, "btnLoadStory");
+				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
+				StartBuild(form, ui, m_Book);
+				Ui.PumpUntil(() => ui.Messages.Count > 0 && Ui.Find<Button>(form, "btnGoToEpubFile").Enabled);
+
+				Assert.Equal(new[] { "Finished creating EPUB file!" }, ui.Messages);
+				form.Close();
+			}
+
+			using (ZipFile zip = ZipFile.Read(m_Book))
+			{
+				ZipEntry mimetype = zip.Entries.First();
+				Assert.Equal("mimetype", mimetype.FileName);
+				Assert.Equal(0, (int)mimetype.CompressionMethod);
+				Assert.Equal("application/epub+zip", Text(zip, "mimetype"));
+				Assert.Equal("book.opf", Xml(zip, "META-INF/container.xml").GetElementsByTagName("rootfile")[0].Attributes["full-path"].Value);
+
+				XmlDocument opf = Xml(zip, "book.opf");
+				XmlNamespaceManager ns = new XmlNamespaceManager(opf.NameTable);
+				ns.AddNamespace("o", "http://www.idpf.org/2007/opf");
+				ns.AddNamespace("dc", "http://purl.org/dc/elements/1.1/");
+				Assert.Equal("A Day in the Meadow", opf.SelectSingleNode("//dc:title", ns).InnerText);
+				Assert.Equal("title_img", opf.SelectSingleNode("//o:meta[@name='cover']/@content", ns).Value);
+				XmlNodeList items = opf.SelectNodes("//o:manifest/o:item", ns);
+				foreach (XmlNode item in items)
+				{
+					Assert.NotNull(zip[item.Attributes["href"].Value]);
+					if (item.Attributes["href"].Value.EndsWith(".html"))
+						Xml(zip, item.Attributes["href"].Value);
+				}
+				Assert.Equal(new[] { "images/title_img.png", "images/ch0001pic0001.png", "images/smiley_smile.png" },
+					items.Cast<XmlNode>().Where(i => i.Attributes["media-type"].Value == "image/png").Select(i => i.Attributes["href"].Value));
+				string[] spine = opf.SelectNodes("//o:spine/o:itemref/@idref", ns).Cast<XmlNode>().Select(n => n.Value).ToArray();
+				Assert.Equal(new[] { "title", "synopsis", "toc", "ch0001", "ch0002" }, spine);
+
+				XmlDocument ncx = Xml(zip, "book.ncx");
+				XmlNodeList points = ncx.GetElementsByTagName("navPoint");
+				Assert.Equal(spine, points.Cast<XmlNode>().Select(p => p.Attributes["id"].Value));
+				Assert.Equal(new[] { "1", "2", "3", "4", "5" }, points.Cast<XmlNode>().Select(p => p.Attributes["playOrder"].Value));
+
+				Assert.Contains("p.indented", Text(zip, "style.css"));
+				Assert.Contains("<img src=\"images/title_img.png\"", Text(zip, "title.html"));
+				string synopsis = Text(zip, "synopsis.html");
+				Assert.Contains("http://" + m_Site.Host + "/story/1234/a-day-in-the-meadow", synopsis);
+				Assert.Contains("http://artist.example/meadow-cover", synopsis);
+				Assert.Contains("<b>Status:</b> Complete (on 12 Jun 2014)", synopsis);
+				Assert.Contains("<b>Words:</b> 38", synopsis);
+				Assert.Contains("<a href=\"ch0002_5002.html\">Chapter 2: Evening</a>", Text(zip, "toc.html"));
+				string chapter = Text(zip, "ch0001_5001.html");
+				Assert.True(chapter.IndexOf("Thanks for reading!") < chapter.IndexOf("The sun rose"));
+				Assert.Contains("<img src=\"images/smiley_smile.png\" alt=\":smile:\" />", chapter);
+				Assert.Contains("http://" + m_Site.Host + "/chapter/5001#comment_list", chapter);
+			}
+		}
+
+		[Fact]
+		public void CancelDuringTheBuildLeavesNoBook()
+		{
+			m_Site.WriteSettings(Toolset.GetSettingsPath());
+			using (Ui ui = new Ui())
+			using (FrmFetchStory form = new FrmFetchStory())
+			{
+				form.Show();
+				Ui.Find<TextBox>(form, "txtIdVal").Text = "1234";
+				Ui.Click(form, "btnLoadStory");
+				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
+				StartBuild(form, ui, m_Book);
+				// The build waits on the window for each step it shows, so it is still writing.
+				Ui.PumpUntil(() => Ui.Find<Label>(form, "lblFicProgress").Text.StartsWith("Writing EPUB file"));
+				Ui.Click(form, "btnAbort");
+				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
+
+				Assert.Empty(ui.Messages);
+				Assert.False(Ui.Find<Button>(form, "btnGoToEpubFile").Enabled);
+				form.Close();
+			}
+			Assert.False(File.Exists(m_Book));
+		}
+
+		[Fact]
+		public void FailedImageIsReplacedByAMark()
+		{
+			FimFicDownloader downloader = Load(1234);
+			downloader.Story.Chapters[1].ChapterContents += "<p><img src=\"http://" + m_Site.Host + "/images/missing.png\" /></p>";
+
+			Assert.True(new FimFicToEpub(downloader, null).ConvertToEpub(m_Book));
+
+			using (ZipFile zip = ZipFile.Read(m_Book))
+				Assert.Contains("<p>[X]</p>", Text(zip, "ch0002_5002.html"));
+		}
+
+		[Theory]
+		[InlineData(true, false, "title_img.jpg", "ch0001pic0001.jpg", "smiley_smile.png")]
+		[InlineData(false, true, "title_img.png", "ch0001pic0001.png", "smiley_smile.png")]
+		public void ImagesAreOptimisedAndMadeOpaque(bool optimize, bool opaque, string cover, string picture, string smiley)
+		{
+			FimFicDownloader downloader = Load(1234);
+			downloader.Settings.OptimizeImages = optimize;
+			downloader.Settings.OpaqueImages = opaque;
+			downloader.Settings.BgFillColor = Color.FromArgb(255, 255, 0, 0);
+
+			Assert.True(new FimFicToEpub(downloader, null).ConvertToEpub(m_Book));
+
+			using (ZipFile zip = ZipFile.Read(m_Book))
+			{
+				Assert.Equal(new[] { cover, picture, smiley }.Select(n => "images/" + n).OrderBy(n => n),
+					zip.EntryFileNames.Where(n => n.StartsWith("images/") && n != "images/").OrderBy(n => n));
+				using (MemoryStream png = new MemoryStream())
+				{
+					zip["images/" + smiley].Extract(png);
+					using (Bitmap image = new Bitmap(png))
+					{
+						// The emoticon's transparent corner: kept, or filled with the fill colour.
+						Color corner = image.GetPixel(0, 0);
+						Assert.Equal(opaque ? Color.Red.ToArgb() : 0, opaque ? corner.ToArgb() : corner.A);
+					}
+				}
+			}
+		}
+
+		[Theory]
+		[InlineData(1234, true)]
+		[InlineData(77, false)]
+		public void ChapterTitlesAreDetectedFromTheirNames(int storyId, bool titled)
+		{
+			FimFicDownloader downloader = Load(storyId);
+			FimFicToEpub builder = new FimFicToEpub(downloader, null);
+			builder.ConvertToEpub(m_Book);
+
+			Assert.Equal(titled, builder.HasChapterTitles());
+		}
+	
+		[Theory]
+		[InlineData(true, true, "small")]
+		[InlineData(true, false, "full")]
+		[InlineData(false, true, "full")]
+		public void SmallCoverIsUsedOnlyWhenOptimising(bool optimize, bool smallCover, string cover)
+		{
+			FimFictionConverterSettings settings = m_Site.Downloader(null).Settings;
+			settings.OptimizeImages = optimize;
+			settings.UseSmallCover = smallCover;
+
+			Assert.Equal(cover, settings.GetCover(new FimFictionStory { Image = "small", FullImage = "full" }));
+		}
+	}
+}
