@@ -54,33 +54,30 @@ namespace FimFictionConverter.Tests
 		}
 
 		/// <summary>Starts "Build EPUB" in the main window: the save dialog, then the options.</summary>
-		private static void StartBuild(FrmFetchStory form, Ui ui, string path)
+		private static void StartBuild(MainWindow window, string path)
 		{
-			ui.OnDialog(dialog => dialog.Text == "Save As", dialog =>
+			window.Ui.OnDialog(dialog => dialog.Text == "Save As", dialog =>
 			{
 				dialog.Controls.OfType<ComboBox>().Single(c => c.Text.EndsWith(".epub")).Text = path;
 				dialog.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
 			});
-			ui.OnDialog<FrmConvertToEpub>(convert => Ui.Click(convert, "btnOk"));
-			Ui.Click(form, "btnMakeEpub");
+			window.Ui.OnDialog<FrmConvertToEpub>(convert => Ui.Click(convert, "btnOk"));
+			Ui.Click(window.Form, "btnMakeEpub");
 		}
 
 		[Fact]
 		public void BookIsBuiltFromTheMainWindow()
 		{
-			m_Site.WriteSettings(Toolset.GetSettingsPath());
-			using (Ui ui = new Ui())
-			using (FrmFetchStory form = new FrmFetchStory())
+			string host;
+			using (MainWindow window = new MainWindow())
 			{
-				form.Show();
-				Ui.Find<TextBox>(form, "txtIdVal").Text = "1234";
-				Ui.Click(form, "btnLoadStory");
-				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
-				StartBuild(form, ui, m_Book);
-				Ui.PumpUntil(() => ui.Messages.Count > 0 && Ui.Find<Button>(form, "btnGoToEpubFile").Enabled);
+				host = window.Site.Host;
+				window.Load("1234");
+				StartBuild(window, Path.Combine(window.Site.Dir, "book.epub"));
+				Ui.PumpUntil(() => window.Ui.Messages.Count > 0 && window.Button("btnGoToEpubFile").Enabled);
 
-				Assert.Equal(new[] { "Finished creating EPUB file!" }, ui.Messages);
-				form.Close();
+				Assert.Equal(new[] { "Finished creating EPUB file!" }, window.Ui.Messages);
+				File.Copy(Path.Combine(window.Site.Dir, "book.epub"), m_Book);
 			}
 
 			using (ZipFile zip = ZipFile.Read(m_Book))
@@ -117,7 +114,7 @@ namespace FimFictionConverter.Tests
 				Assert.Contains("p.indented", Text(zip, "style.css"));
 				Assert.Contains("<img src=\"images/title_img.png\"", Text(zip, "title.html"));
 				string synopsis = Text(zip, "synopsis.html");
-				Assert.Contains("http://" + m_Site.Host + "/story/1234/a-day-in-the-meadow", synopsis);
+				Assert.Contains("http://" + host + "/story/1234/a-day-in-the-meadow", synopsis);
 				Assert.Contains("http://artist.example/meadow-cover", synopsis);
 				Assert.Contains("<b>Status:</b> Complete (on 12 Jun 2014)", synopsis);
 				Assert.Contains("<b>Words:</b> 38", synopsis);
@@ -125,30 +122,24 @@ namespace FimFictionConverter.Tests
 				string chapter = Text(zip, "ch0001_5001.html");
 				Assert.True(chapter.IndexOf("Thanks for reading!") < chapter.IndexOf("The sun rose"));
 				Assert.Contains("<img src=\"images/smiley_smile.png\" alt=\":smile:\" />", chapter);
-				Assert.Contains("http://" + m_Site.Host + "/chapter/5001#comment_list", chapter);
+				Assert.Contains("http://" + host + "/chapter/5001#comment_list", chapter);
 			}
 		}
 
 		[Fact]
 		public void CancelDuringTheBuildLeavesNoBook()
 		{
-			m_Site.WriteSettings(Toolset.GetSettingsPath());
-			using (Ui ui = new Ui())
-			using (FrmFetchStory form = new FrmFetchStory())
+			using (MainWindow window = new MainWindow())
 			{
-				form.Show();
-				Ui.Find<TextBox>(form, "txtIdVal").Text = "1234";
-				Ui.Click(form, "btnLoadStory");
-				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
-				StartBuild(form, ui, m_Book);
+				window.Load("1234");
+				StartBuild(window, m_Book);
 				// The build waits on the window for each step it shows, so it is still writing.
-				Ui.PumpUntil(() => Ui.Find<Label>(form, "lblFicProgress").Text.StartsWith("Writing EPUB file"));
-				Ui.Click(form, "btnAbort");
-				Ui.PumpUntil(() => Ui.Find<Button>(form, "btnMakeEpub").Enabled);
+				Ui.PumpUntil(() => window.Text("lblFicProgress").StartsWith("Writing EPUB file"));
+				Ui.Click(window.Form, "btnAbort");
+				window.WaitUntilIdle();
 
-				Assert.Empty(ui.Messages);
-				Assert.False(Ui.Find<Button>(form, "btnGoToEpubFile").Enabled);
-				form.Close();
+				Assert.Empty(window.Ui.Messages);
+				Assert.False(window.Button("btnGoToEpubFile").Enabled);
 			}
 			Assert.False(File.Exists(m_Book));
 		}

@@ -12,55 +12,14 @@ namespace FimFictionConverter.Tests
 	/// <summary>
 	/// The main window's jobs, driven through its own controls against the site stand-in.
 	/// </summary>
-	public class FetchStoryTests : IDisposable
+	public class FetchStoryTests : MainWindow
 	{
-		private readonly TestSite m_Site = new TestSite();
-		private readonly Ui m_Ui = new Ui();
-		private readonly FrmFetchStory m_Form;
-
-		public FetchStoryTests()
-		{
-			m_Site.WriteSettings(Toolset.GetSettingsPath());
-			m_Form = new FrmFetchStory();
-			m_Form.Show();
-			Ui.PumpUntil(() => Button("btnLoadStory").Enabled);
-		}
-
-		public void Dispose()
-		{
-			m_Form.Close();
-			m_Form.Dispose();
-			m_Ui.Dispose();
-			m_Site.Dispose();
-		}
-
-		private Button Button(string name) { return Ui.Find<Button>(m_Form, name); }
-		private string Text(string name) { return Ui.Find<Control>(m_Form, name).Text; }
-		private ListBox Chapters { get { return Ui.Find<ListBox>(m_Form, "lstChapters"); } }
-
-		/// <summary>Loads through the box and button, and waits until the load has run.</summary>
-		private void Load(string input)
-		{
-			Ui.Find<TextBox>(m_Form, "txtIdVal").Text = input;
-			Ui.Click(m_Form, "btnLoadStory");
-			WaitForLoad();
-		}
-
-		private void WaitForLoad()
-		{
-			System.Diagnostics.Stopwatch started = System.Diagnostics.Stopwatch.StartNew();
-			Ui.PumpUntil(() => !Button("btnLoadStory").Enabled || started.ElapsedMilliseconds > 500);
-			// The options menu item is the last control the load enables again.
-			ToolStripItem options = ((ToolStripMenuItem)Ui.Find<MenuStrip>(m_Form, "mnsTopMenu").Items["tsmiGeneralMenu"]).DropDownItems["tsmiOptions"];
-			Ui.PumpUntil(() => options.Enabled);
-		}
-
 		[Fact]
 		public void LoadByIdFillsStoryAndChapterDetails()
 		{
 			Load("1234");
 
-			Assert.Empty(m_Ui.Messages);
+			Assert.Empty(Ui.Messages);
 			Assert.Equal("A Day in the Meadow", Text("lblTitleVal"));
 			Assert.Equal("Sample Author", Text("lblAuthorVal"));
 			Assert.Equal("2", Text("lblChaptersVal"));
@@ -79,14 +38,14 @@ namespace FimFictionConverter.Tests
 			// The chapter comes out cleaned: indents as a class, the center tag gone, Tidy's XHTML.
 			FimFictionStoryChapter first = (FimFictionStoryChapter)Chapters.Items[0];
 			Assert.StartsWith("<p class=\"indented\">The sun rose over the meadow", first.ChapterContents);
-			Assert.Contains("<p style=\"text-align:center;\"><img src=\"http://" + m_Site.Host + "/images/meadow.png\" alt=\"The meadow\" /></p>", first.ChapterContents);
+			Assert.Contains("<p style=\"text-align:center;\"><img src=\"http://" + Site.Host + "/images/meadow.png\" alt=\"The meadow\" /></p>", first.ChapterContents);
 			Assert.Equal("<p>This is my first story. Thanks for reading!</p>", first.AuthorsNotes);
 		}
 
 		[Fact]
 		public void LoadByLinkPutsTheIdInTheBoxAndLoadsMatureStoriesWithTheCookie()
 		{
-			Load("http://" + m_Site.Host + "/story/77/night-watch");
+			Load("http://" + Site.Host + "/story/77/night-watch");
 
 			Assert.Equal("77", Text("txtIdVal"));
 			Assert.Equal("Night Watch", Text("lblTitleVal"));
@@ -97,16 +56,16 @@ namespace FimFictionConverter.Tests
 		[Fact]
 		public void UnusableInputLoadsNothing()
 		{
-			m_Site.Dispose();
-			foreach (string input in new[] { "", "http://" + m_Site.Host + "/chapter/5001" })
+			Site.Dispose();
+			foreach (string input in new[] { "", "http://" + Site.Host + "/chapter/5001" })
 			{
 				Load(input);
 
 				Assert.Equal("", Text("lblTitleVal").Trim());
-				Assert.Same(Ui.Find<TextBox>(m_Form, "txtIdVal"), m_Form.ActiveControl);
+				Assert.Same(Ui.Find<TextBox>(Form, "txtIdVal"), Form.ActiveControl);
 			}
 			// Nothing was asked of the (stopped) site, so no error came back.
-			Assert.Empty(m_Ui.Messages);
+			Assert.Empty(Ui.Messages);
 		}
 
 		[Fact]
@@ -115,17 +74,17 @@ namespace FimFictionConverter.Tests
 			Load("1234");
 			Load("999");
 
-			Assert.Equal(new[] { "Invalid story id" }, m_Ui.Messages);
+			Assert.Equal(new[] { "Invalid story id" }, Ui.Messages);
 			Assert.Equal("A Day in the Meadow", Text("lblTitleVal"));
 		}
 
 		[Fact]
 		public void DownloadFailureWarnsAndDropsTheLoad()
 		{
-			m_Site.Dispose();
+			Site.Dispose();
 			Load("1234");
 
-			Assert.StartsWith("Could not retrieve story information!", m_Ui.Messages.Single());
+			Assert.StartsWith("Could not retrieve story information!", Ui.Messages.Single());
 			Assert.Equal("", Text("lblTitleVal").Trim());
 		}
 
@@ -133,11 +92,11 @@ namespace FimFictionConverter.Tests
 		public void SameIdAgainAsksBeforeReloading()
 		{
 			Load("1234");
-			Ui.Find<Label>(m_Form, "lblTitleVal").Text = "untouched";
-			m_Ui.MessageAnswer = "No";
+			Ui.Find<Label>(Form, "lblTitleVal").Text = "untouched";
+			Ui.MessageAnswer = "No";
 			Load("1234");
 
-			Assert.Equal(new[] { "This story is already loaded! Are you sure you want to reload it?" }, m_Ui.Messages);
+			Assert.Equal(new[] { "This story is already loaded! Are you sure you want to reload it?" }, Ui.Messages);
 			Assert.Equal("untouched", Text("lblTitleVal"));
 		}
 
@@ -145,11 +104,11 @@ namespace FimFictionConverter.Tests
 		public void CancelDuringALoadKeepsThePreviousStory()
 		{
 			Load("1234");
-			Ui.Find<TextBox>(m_Form, "txtIdVal").Text = "77";
-			Ui.Click(m_Form, "btnLoadStory");
+			Ui.Find<TextBox>(Form, "txtIdVal").Text = "77";
+			Ui.Click(Form, "btnLoadStory");
 			Ui.PumpUntil(() => Text("lblFicProgress").StartsWith("Downloading story info"));
-			Ui.Click(m_Form, "btnAbort");
-			WaitForLoad();
+			Ui.Click(Form, "btnAbort");
+			WaitUntilIdle();
 
 			Assert.Equal("A Day in the Meadow", Text("lblTitleVal"));
 			Assert.Equal(2, Chapters.Items.Count);
@@ -159,10 +118,10 @@ namespace FimFictionConverter.Tests
 		public void DownloadedChapterIsInsertedAtTheChosenPosition()
 		{
 			Load("1234");
-			m_Ui.OnDialog<FrmAddChapter>(add =>
+			Ui.OnDialog<FrmAddChapter>(add =>
 			{
 				Ui.Find<NumericUpDown>(add, "numBeforeChapter").Value = 0;
-				m_Ui.OnDialog<FrmDownloadChapter>(download =>
+				Ui.OnDialog<FrmDownloadChapter>(download =>
 				{
 					Ui.Find<TextBox>(download, "txtChapterUrl").Text = "77/2";
 					Ui.Find<TextBox>(download, "txtPassword").Text = "moon";
@@ -171,7 +130,7 @@ namespace FimFictionConverter.Tests
 				Ui.Click(add, "btnLoadChapter");
 				Ui.Click(add, "btnOk");
 			});
-			Ui.Click(m_Form, "btnAddChapter");
+			Ui.Click(Form, "btnAddChapter");
 			Ui.PumpUntil(() => Chapters.Items.Count == 3);
 
 			FimFictionStoryChapter added = (FimFictionStoryChapter)Chapters.Items[0];
@@ -190,7 +149,7 @@ namespace FimFictionConverter.Tests
 		[InlineData("http://{host}/story/1234/9/a-day-in-the-meadow", null)]
 		public void ChapterIsFoundFromItsIdOrLinkOrStoryAndNumber(string input, string title)
 		{
-			FimFictionStoryChapter chapter = m_Site.Downloader(m_Form).GetChapterFromUrl(input.Replace("{host}", m_Site.Host), "");
+			FimFictionStoryChapter chapter = Site.Downloader(Form).GetChapterFromUrl(input.Replace("{host}", Site.Host), "");
 
 			Assert.Equal(title, chapter == null ? null : chapter.Title);
 			if (chapter != null)
