@@ -87,7 +87,19 @@ namespace FimFictionConverter.Tests
 				Action<Form> handler = m_Handlers[index].Value;
 				m_Handlers.RemoveAt(index);
 				m_Handled.Add(form);
-				form.BeginInvoke(new Action(() => handler(form)));
+				form.BeginInvoke(new Action(() =>
+				{
+					try
+					{
+						handler(form);
+					}
+					catch (Exception failure)
+					{
+						// A failing handler closes its dialog, so the test fails instead of waiting.
+						Messages.Add(failure.ToString());
+						form.Close();
+					}
+				}));
 			}
 		}
 
