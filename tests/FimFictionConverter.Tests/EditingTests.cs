@@ -35,11 +35,6 @@ namespace FimFictionConverter.Tests
 			return Ui.Find<T>(parent, name);
 		}
 
-		private static void ClickMenu(MainWindow window, string menu, string item)
-		{
-			((ToolStripMenuItem)Find<MenuStrip>(window.Form, "mnsTopMenu").Items[menu]).DropDownItems[item].PerformClick();
-		}
-
 		[Fact]
 		public void StoryInfoEditsAndTagsShowInTheMainWindow()
 		{
@@ -246,7 +241,7 @@ namespace FimFictionConverter.Tests
 				Find<CheckBox>(options, "chkColonToDash").Checked = true;
 				Ui.Click(options, "btnOk");
 			});
-			ClickMenu(window, "tsmiGeneralMenu", "tsmiOptions");
+			window.MenuItem("tsmiGeneralMenu", "tsmiOptions").PerformClick();
 			Ui.PumpUntil(() => window.Text("lblWordCountVal") == "30 (Calculated word count: 30)");
 
 			Assert.Equal(55, quality);
@@ -272,8 +267,8 @@ namespace FimFictionConverter.Tests
 				buildDate = Find<Label>(about, "lblBuildDateVal").Text;
 				Ui.Click(about, "btnClose");
 			});
-			ClickMenu(window, "tsmiAboutMenu", "tsmiVersionInfo");
-			ClickMenu(window, "tsmiAboutMenu", "tsmiAbout");
+			window.MenuItem("tsmiAboutMenu", "tsmiVersionInfo").PerformClick();
+			window.MenuItem("tsmiAboutMenu", "tsmiAbout").PerformClick();
 
 			Assert.StartsWith("# Fimfic to Epub Converter", readme);
 			Assert.Matches("^\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d", buildDate);

@@ -39,6 +39,11 @@ namespace FimFictionConverter.Tests
 		public string Text(string name) { return Ui.Find<Control>(Form, name).Text; }
 		public ListBox Chapters { get { return Ui.Find<ListBox>(Form, "lstChapters"); } }
 
+		public ToolStripItem MenuItem(string menu, string item)
+		{
+			return ((ToolStripMenuItem)Ui.Find<MenuStrip>(Form, "mnsTopMenu").Items[menu]).DropDownItems[item];
+		}
+
 		/// <summary>Loads through the box and button, and waits until the load has run.</summary>
 		public void Load(string input)
 		{
@@ -51,7 +56,7 @@ namespace FimFictionConverter.Tests
 		public void WaitUntilIdle()
 		{
 			// The options menu item is the last control that busy work disables and enables again.
-			ToolStripItem options = ((ToolStripMenuItem)Ui.Find<MenuStrip>(Form, "mnsTopMenu").Items["tsmiGeneralMenu"]).DropDownItems["tsmiOptions"];
+			ToolStripItem options = MenuItem("tsmiGeneralMenu", "tsmiOptions");
 			System.Diagnostics.Stopwatch started = System.Diagnostics.Stopwatch.StartNew();
 			Ui.PumpUntil(() => !options.Enabled || started.ElapsedMilliseconds > 500);
 			Ui.PumpUntil(() => options.Enabled);
