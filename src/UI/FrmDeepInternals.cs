@@ -46,6 +46,8 @@ namespace FimFictionConverter.UI
 			m_Story.Id = (int)numStoryId.Value;
 			m_Story.Url = txtUrl.Text;
 			m_Story.Title = txtTitle.Text;
+			// The story's author may be shared with the story it was cloned from: give it its own.
+			m_Story.Author = m_Story.Author.Clone();
 			m_Story.Author.Id = (int)numAuthorId.Value;
 			m_Story.Author.Name = txtAuthorName.Text;
 			DialogResult = DialogResult.OK;

@@ -33,9 +33,11 @@ namespace FimFictionConverter.UI
 		{
 			if (m.Msg != WM_MOUSEWHEEL)
 				return false;
+			// Only a control in the window the wheel was sent to, never one of a window behind it.
+			Control target = Control.FromHandle(m.HWnd);
 			foreach (Control control in attached)
 			{
-				if (!control.IsHandleCreated || !control.Visible || control.Focused || control.Handle == m.HWnd)
+				if (!control.IsHandleCreated || !control.Visible || control.Focused || control.Handle == m.HWnd || target == null || control.FindForm() != target.FindForm())
 					continue;
 				if (!control.RectangleToScreen(control.ClientRectangle).Contains(Cursor.Position))
 					continue;

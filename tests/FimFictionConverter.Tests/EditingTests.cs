@@ -66,10 +66,18 @@ namespace FimFictionConverter.Tests
 		{
 			MainWindow window = Start("UnprotectStoryVitals=true\n");
 			window.Ui.MessageAnswer = "Yes";
+			string authorAfterRevert = null;
 			window.Ui.OnDialog<FrmEditStoryInfo>(edit =>
 			{
 				Find<TextBox>(edit, "txtShortDescription").Text = "Thrown away";
+				window.Ui.OnDialog<FrmDeepInternals>(internals =>
+				{
+					Find<TextBox>(internals, "txtAuthorName").Text = "Thrown Away";
+					Ui.Click(internals, "btnOk");
+				});
+				Ui.Click(edit, "btnEditInternals");
 				Ui.Click(edit, "btnRevert");
+				authorAfterRevert = Find<TextBox>(edit, "txtAuthor").Text;
 				window.Ui.OnDialog<FrmDeepInternals>(internals =>
 				{
 					Find<TextBox>(internals, "txtTitle").Text = "Not kept";
@@ -91,6 +99,7 @@ namespace FimFictionConverter.Tests
 			Ui.Click(window.Form, "btnReviewFicInfo");
 			Ui.PumpUntil(() => window.Text("lblTitleVal") == "Renamed");
 
+			Assert.Equal("Sample Author", authorAfterRevert);
 			Assert.Equal("Someone Else", window.Text("lblAuthorVal"));
 			Assert.Equal("Two friends spend a day in the meadow.", window.Text("lblDescriptionVal"));
 			// The new id is the loaded story's id now: loading 4321 asks before reloading.
@@ -200,7 +209,8 @@ namespace FimFictionConverter.Tests
 		public void MouseWheelScrollsTheBoxUnderThePointer()
 		{
 			MainWindow window = Start("");
-			bool contentsWheeled = false, titleWheeled = false;
+			bool contentsWheeled = false, titleWheeled = false, chaptersWheeled = false;
+			window.Chapters.MouseWheel += (sender, e) => chaptersWheeled = true;
 			window.Ui.OnDialog<FrmEditChapterInfo>(edit =>
 			{
 				TextBox title = Find<TextBox>(edit, "txtChapterTitle");
@@ -208,7 +218,12 @@ namespace FimFictionConverter.Tests
 				title.MouseWheel += (sender, e) => titleWheeled = true;
 				contents.MouseWheel += (sender, e) => contentsWheeled = true;
 				title.Focus();
-				Cursor.Position = contents.PointToScreen(new System.Drawing.Point(20, 20));
+				// The contents box lies over the chapter list of the main window behind the dialog.
+				System.Drawing.Point overList = window.Chapters.PointToScreen(new System.Drawing.Point(20, 20));
+				System.Drawing.Point overContents = contents.PointToScreen(new System.Drawing.Point(20, 20));
+				edit.Location += new System.Drawing.Size(overList.X - overContents.X, overList.Y - overContents.Y);
+				Ui.Pump(100);
+				Cursor.Position = overList;
 				Ui.Pump(100);
 				// The wheel message goes to the focused box, as the window system sends it.
 				Type xplatUI = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
@@ -222,6 +237,7 @@ namespace FimFictionConverter.Tests
 
 			Assert.True(contentsWheeled);
 			Assert.False(titleWheeled);
+			Assert.False(chaptersWheeled);
 		}
 
 		[Fact]
