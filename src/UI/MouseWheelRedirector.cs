@@ -35,9 +35,12 @@ namespace FimFictionConverter.UI
 				return false;
 			// Only a control in the window the wheel was sent to, never one of a window behind it.
 			Control target = Control.FromHandle(m.HWnd);
+			if (target == null)
+				return false;
+			Form form = target.FindForm();
 			foreach (Control control in attached)
 			{
-				if (!control.IsHandleCreated || !control.Visible || control.Focused || control.Handle == m.HWnd || target == null || control.FindForm() != target.FindForm())
+				if (!control.IsHandleCreated || !control.Visible || control.Focused || control.Handle == m.HWnd || control.FindForm() != form)
 					continue;
 				if (!control.RectangleToScreen(control.ClientRectangle).Contains(Cursor.Position))
 					continue;
