@@ -72,6 +72,7 @@ namespace FimFictionConverter
 			if (subkey != null)
 			{
 				object isInstalled = subkey.GetValue("Installed");
+				subkey.Close();
 				// Only a DWORD of exactly 1 counts; a string "1" or a missing value fails the
 				// check.
 				VC10Exists = (isInstalled is int && (int)isInstalled == 1);

@@ -292,7 +292,6 @@ namespace FimFictionConverter.Domain {
             cleanRun = cleanRun && success;
             AddCommentsLink = m_settings.GetBoolValue(HEADER_OPTIONS, KEY_ADD_COMMENTS, DEF_ADD_COMMENTS, out success);
             cleanRun = cleanRun && success;
-            // This key is read but WriteSettings does not write it back.
             UnprotectStoryVitals = m_settings.GetBoolValue(HEADER_OPTIONS, KEY_UNPROTECT_STORY_VITALS, DEF_UNPROTECT_STORY_VITALS, out success);
             cleanRun = cleanRun && success;
             UrlScheme = m_settings.GetStringValue(HEADER_PROCESS, KEY_URL_SCHEME, DEF_URL_SCHEME, out success).TrimEnd(':','/');
@@ -371,6 +370,7 @@ namespace FimFictionConverter.Domain {
             m_settings.SetBoolValue(HEADER_OPTIONS, KEY_ADD_STORY_STATUS, AddStoryStatus);
             m_settings.SetBoolValue(HEADER_OPTIONS, KEY_ADD_STORY_WORD_COUNT, AddStoryWordCount);
             m_settings.SetBoolValue(HEADER_OPTIONS, KEY_ADD_COMMENTS, AddCommentsLink);
+            m_settings.SetBoolValue(HEADER_OPTIONS, KEY_UNPROTECT_STORY_VITALS, UnprotectStoryVitals);
             m_settings.SetStringValue(HEADER_PROCESS, KEY_URL_SCHEME, UrlScheme);
             m_settings.SetStringValue(HEADER_PROCESS, KEY_URL_SUBDOMAIN, UrlSubDomain);
             m_settings.SetStringValue(HEADER_PROCESS, KEY_URL_DOMAIN, UrlDomain);

@@ -229,7 +229,8 @@ namespace FimFictionConverter.Persistence
 				string err = session.ErrorOccurred ? "\r\n" + session.ErrorMessage : String.Empty;
 				if (this.m_FeedbackProvider != null)
 					this.m_FeedbackProvider.SetErrorStatus();
-				this.m_UIFeedbackProvider.ShowWarningMessage("Error fetching story description!" + err);
+				if (this.m_UIFeedbackProvider != null)
+					this.m_UIFeedbackProvider.ShowWarningMessage("Error fetching story description!" + err);
 				return null;
 			}
 			Regex regexStoryDescr = new Regex("<div[^>]*\\s+class=\"description\"[^>]*>(.*?)<hr />(.*?</b></u></i></span></center></blockquote></p>)\\s*</div>", RegexOptions.Singleline);
@@ -305,7 +306,8 @@ namespace FimFictionConverter.Persistence
 
 		protected void AddMatchesToTags(MatchCollection tagMatches, FimFictionStory storyInfo, int group)
 		{
-			// Only enabled categories block a tag; a disabled category of the same name does not.
+			// Only enabled categories block a tag; a disabled category of the same name does not, and
+			// is enabled by it.
 			List<String> existingFilteredTags = new List<string>();
 			foreach (KeyValuePair<string, Boolean> cat in storyInfo.Categories)
 			{
@@ -323,7 +325,7 @@ namespace FimFictionConverter.Persistence
 			}
 			foreach (string filteredTag in newFilteredTags)
 			{
-				storyInfo.Categories.Add(filteredTag, true);
+				storyInfo.Categories[filteredTag] = true;
 			}
 		}
 
@@ -415,7 +417,8 @@ namespace FimFictionConverter.Persistence
 					string err = session.ErrorOccurred ? "\r\n" + session.ErrorMessage : String.Empty;
 					if (this.m_FeedbackProvider != null)
 						this.m_FeedbackProvider.SetErrorStatus();
-					this.m_UIFeedbackProvider.ShowWarningMessage("Could not retrieve story information!" + err);
+					if (this.m_UIFeedbackProvider != null)
+						this.m_UIFeedbackProvider.ShowWarningMessage("Could not retrieve story information!" + err);
 					return null;
 				}
 				FimFictionResponse response;
@@ -437,6 +440,8 @@ namespace FimFictionConverter.Persistence
 						this.m_UIFeedbackProvider.ShowWarningMessage(response.Error);
 					return null;
 				}
+				if (response.Story == null || response.Story.Chapters == null)
+					return null;
 				FimFictionStoryChapter[] storyChapters = response.Story.Chapters;
 				// Chapter numbers are 1-based; zero or negative becomes the first chapter, and a
 				// number beyond the chapter count returns null.
@@ -496,7 +501,8 @@ namespace FimFictionConverter.Persistence
 				string err = session.ErrorOccurred ? "\r\n" + session.ErrorMessage : String.Empty;
 				if (this.m_FeedbackProvider != null)
 					this.m_FeedbackProvider.SetErrorStatus();
-				this.m_UIFeedbackProvider.ShowWarningMessage("Error downloading chapter!" + err);
+				if (this.m_UIFeedbackProvider != null)
+					this.m_UIFeedbackProvider.ShowWarningMessage("Error downloading chapter!" + err);
 				// Setting the abort flag here makes callers discard the whole load rather than
 				// continue with a missing chapter.
 				this.m_AbortAll = true;
@@ -751,10 +757,12 @@ namespace FimFictionConverter.Persistence
 						else /* relative url */
 							newUrl = baseUrl + '/' + url;
 						// Only the href is kept when rebuilding a local link; the tag's other
-						// attributes are dropped. Anchors without an href are left untouched in
-						// the output.
+						// attributes are dropped. Anchors without an href, or with an empty one,
+						// are left untouched in the output.
 						output.Append("<a href=\"").Append(newUrl).Append("\">");
 					}
+					else
+						output.Append(match.Value);
 				}
 			}
 			output.Append(input.Substring(startIndex));

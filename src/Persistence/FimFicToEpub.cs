@@ -224,7 +224,7 @@ namespace FimFictionConverter.Persistence
             {
                 this.m_AbortAll = false;
                 this.Working = true;
-                m_GeneratingDateStamp = DateTime.Now;
+                m_GeneratingDateStamp = DateTime.UtcNow;
 
                 // Clears temp folders left by earlier runs that carry the same prefix before a new
                 // one is created.
@@ -589,7 +589,8 @@ namespace FimFictionConverter.Persistence
         /// </summary>
         protected void WriteToHtmlPage(string relativePath, string pageTitle, string contents)
         {
-            string htmlText = GetBasicHtmlPage(pageTitle);
+            // Braces in the title are doubled, so that string.Format gives them back as they were.
+            string htmlText = GetBasicHtmlPage(pageTitle.Replace("{", "{{").Replace("}", "}}"));
             // The skeleton holds "{0}" as body text, and string.Format puts the contents there
             // unescaped, so markup in contents stays markup.
             htmlText = string.Format(htmlText, contents);

@@ -42,9 +42,8 @@ namespace FimFictionConverter.Tools
             CopyMemory(bitmapData2.Scan0, bitmapData.Scan0, bitmapData.Stride * bitmapData.Height);
             sourceImage.UnlockBits(bitmapData);
             clonedImage.UnlockBits(bitmapData2);
-            // Only the 8-bit palette is copied, so other indexed formats keep the default palette
-            // of a new bitmap.
-            if (sourceImage.PixelFormat == PixelFormat.Format8bppIndexed)
+            // Indexed formats get the source's palette, since a new bitmap has the default one.
+            if ((sourceImage.PixelFormat & PixelFormat.Indexed) != 0)
                 clonedImage.Palette = sourceImage.Palette;
             return clonedImage;
         }
@@ -239,20 +238,17 @@ namespace FimFictionConverter.Tools
                 ColorPalette pal = bitmap.Palette;
                 if ((bitmap.Palette.Flags & (Int32)PaletteFlags.HasAlpha) == 0)
                     return false;
-                // Find transparent color entry, if existing.
-                Int32 transCol = -1;
+                // Find the transparent color entries, if existing.
+                List<Int32> transCols = new List<Int32>();
                 Int32 i;
                 Color color;
                 for (i = 0; i < pal.Entries.Length; i++)
                 {
                     color = pal.Entries[i];
                     if (color.A != 255)
-                    {
-                        transCol = i;
-                        break;
-                    }
+                        transCols.Add(i);
                 }
-                if (transCol == -1)
+                if (transCols.Count == 0)
                     return false;
                 Int32 bpp = Image.GetPixelFormatSize(bitmap.PixelFormat);
                 BitmapData bmd = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
@@ -274,7 +270,7 @@ namespace FimFictionConverter.Tools
                         if (xx > imageWidth)
                             continue;
                         Byte ct = data[l];
-                        if (ct == transCol)
+                        if (transCols.Contains(ct))
                             return true;
                     }
                 }
@@ -293,13 +289,13 @@ namespace FimFictionConverter.Tools
                         if (xx > imageWidth)
                             continue;
                         Byte ct = data[l];
-                        // check last halfbyte of even widths
-                        if ((ct & 15) == transCol)
+                        // check first halfbyte
+                        if (transCols.Contains((ct & 240) >> 4))
                             return true;
-                        // check first halfbyte of unpadded part of odd widths
+                        // skip the padding last halfbyte of odd widths
                         if ((oddWidth && xx == imageWidth))
                             continue;
-                        if ((ct & 240) >> 4 == transCol)
+                        if (transCols.Contains(ct & 15))
                             return true;
                     }
                 }
@@ -353,8 +349,8 @@ namespace FimFictionConverter.Tools
         {
             if (String.IsNullOrEmpty(colorName) || !colorName.StartsWith("#"))
                 return Color.Empty;
-            // Only uppercase hex digits match, so "#ff0000" returns Color.Empty.
-            String HexPattern = "^#([0-9A-F]{2})([0-9A-F]{2})([0-9A-F]{2})$";
+            // Hex digits match in either case, so "#ff0000" and "#FF0000" give the same colour.
+            String HexPattern = "^#([0-9A-Fa-f]{2})([0-9A-Fa-f]{2})([0-9A-Fa-f]{2})$";
             Regex col = new Regex(HexPattern);
             Match colorMatch = col.Match(colorName);
             if (colorMatch.Success)

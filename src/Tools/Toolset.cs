@@ -143,6 +143,9 @@ namespace FimFictionConverter.Tools {
             } catch (ArgumentException) {
                 success = false;
                 return defaultValue;
+            } catch (OverflowException) {
+                success = false;
+                return defaultValue;
             }
         }
 

@@ -123,6 +123,7 @@ namespace FimFictionConverter.UI
 			f.StartPosition = FormStartPosition.CenterParent;
 
 			DialogResult r = f.ShowDialog(this);
+			f.Dispose();
 			if (r != DialogResult.OK) return;
 
 			// The downloaded chapter replaces the placeholder entirely, including its Id. The

@@ -69,10 +69,12 @@ namespace FimFictionConverter.UI
 			sfd.InitialDirectory = Path.GetDirectoryName(beforepath);
 			sfd.FileName = Path.GetFileName(beforepath);
 			DialogResult result = sfd.ShowDialog();
+			string fileName = sfd.FileName;
+			sfd.Dispose();
 			// Cancelling keeps the previous path.
 			if (result == DialogResult.Cancel) return;
 
-			EpubWritePath = sfd.FileName;
+			EpubWritePath = fileName;
 			txtEpubWritePath.Text = EpubWritePath;
 		}
 
@@ -110,6 +112,7 @@ namespace FimFictionConverter.UI
 			f.WindowState = WindowState;
 
 			f.ShowDialog(this);
+			f.Dispose();
 		}
 
 		protected override void Dispose(bool disposing)

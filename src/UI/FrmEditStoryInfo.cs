@@ -157,6 +157,7 @@ namespace FimFictionConverter.UI
 				txtTitle.Text = m_EditStory.Title;
 				txtAuthor.Text = m_EditStory.Author.Name;
 			}
+			frmEditInternals.Dispose();
 		}
 	}
 }

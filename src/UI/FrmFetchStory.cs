@@ -596,6 +596,8 @@ namespace FimFictionConverter.UI
                 if (returnVal && this.m_Busy)
                 {
                     this.m_StoryManager.AbortAll();
+                    if (this.m_EpubBuilder != null)
+                        this.m_EpubBuilder.AbortAll();
                     Thread.Sleep(300);
                 }
             }

@@ -232,6 +232,7 @@ namespace FimFictionConverter.UI
                 m_OpaqueBackgroundColor = dlg.Color;
                 UpdateOptimizeImages();
             }
+            dlg.Dispose();
         }
 
         /// <summary>

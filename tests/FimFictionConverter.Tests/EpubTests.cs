@@ -156,6 +156,47 @@ namespace FimFictionConverter.Tests
 				Assert.Contains("<p>[X]</p>", Text(zip, "ch0002_5002.html"));
 		}
 
+		[Fact]
+		public void TitleWithBracesIsWrittenAsItIs()
+		{
+			FimFicDownloader downloader = Load(1234);
+			downloader.Story.Title = "A {Day} in the Meadow";
+
+			Assert.True(new FimFicToEpub(downloader, null).ConvertToEpub(m_Book));
+
+			using (ZipFile zip = ZipFile.Read(m_Book))
+				Assert.Contains("<title>A {Day} in the Meadow</title>", Text(zip, "ch0001_5001.html"));
+		}
+
+		[Fact]
+		public void IndexedImagesWithTransparencyAreMadeOpaque()
+		{
+			FimFicDownloader downloader = Load(1234);
+			downloader.Story.Chapters[1].ChapterContents += "<p><img src=\"http://" + m_Site.Host + "/images/indexed4.png\" /><img src=\"http://" + m_Site.Host + "/images/indexed8.png\" /></p>";
+			downloader.Settings.OpaqueImages = true;
+			downloader.Settings.BgFillColor = Color.FromArgb(255, 255, 0, 0);
+
+			Assert.True(new FimFicToEpub(downloader, null).ConvertToEpub(m_Book));
+
+			using (ZipFile zip = ZipFile.Read(m_Book))
+			{
+				// The transparent pixel: the last of an odd 4-bit row, and one using the second
+				// transparent entry of an 8-bit palette.
+				Assert.Equal(Color.Red.ToArgb(), Pixel(zip, "images/ch0002pic0001.png", 2).ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), Pixel(zip, "images/ch0002pic0002.png", 0).ToArgb());
+			}
+		}
+
+		private static Color Pixel(ZipFile zip, string name, int x)
+		{
+			using (MemoryStream png = new MemoryStream())
+			{
+				zip[name].Extract(png);
+				using (Bitmap image = new Bitmap(png))
+					return image.GetPixel(x, 0);
+			}
+		}
+
 		[Theory]
 		[InlineData(true, false, "title_img.jpg", "ch0001pic0001.jpg", "smiley_smile.png")]
 		[InlineData(false, true, "title_img.png", "ch0001pic0001.png", "smiley_smile.png")]
@@ -172,16 +213,9 @@ namespace FimFictionConverter.Tests
 			{
 				Assert.Equal(new[] { cover, picture, smiley }.Select(n => "images/" + n).OrderBy(n => n),
 					zip.EntryFileNames.Where(n => n.StartsWith("images/") && n != "images/").OrderBy(n => n));
-				using (MemoryStream png = new MemoryStream())
-				{
-					zip["images/" + smiley].Extract(png);
-					using (Bitmap image = new Bitmap(png))
-					{
-						// The emoticon's transparent corner: kept, or filled with the fill colour.
-						Color corner = image.GetPixel(0, 0);
-						Assert.Equal(opaque ? Color.Red.ToArgb() : 0, opaque ? corner.ToArgb() : corner.A);
-					}
-				}
+				// The emoticon's transparent corner: kept, or filled with the fill colour.
+				Color corner = Pixel(zip, "images/" + smiley, 0);
+				Assert.Equal(opaque ? Color.Red.ToArgb() : 0, opaque ? corner.ToArgb() : corner.A);
 			}
 		}
 

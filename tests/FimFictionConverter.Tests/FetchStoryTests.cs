@@ -49,7 +49,8 @@ namespace FimFictionConverter.Tests
 
 			Assert.Equal("77", Text("txtIdVal"));
 			Assert.Equal("Night Watch", Text("lblTitleVal"));
-			Assert.Equal("2nd Person, Dark, Mature, My Little Pony, My Little Pony: Friendship is Magic, Night, Princess Luna", Text("lbTagsVal"));
+			// "Comedy" is an unchecked category on the site and a tag on the page.
+			Assert.Equal("2nd Person, Comedy, Dark, Mature, My Little Pony, My Little Pony: Friendship is Magic, Night, Princess Luna", Text("lbTagsVal"));
 			Assert.Equal("<p>The stars came out one by one.</p>", ((FimFictionStoryChapter)Chapters.Items[0]).ChapterContents);
 		}
 

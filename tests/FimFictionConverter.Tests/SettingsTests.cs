@@ -23,11 +23,12 @@ namespace FimFictionConverter.Tests
 			FimFictionConverterSettings settings = new FimFictionConverterSettings(IniPath);
 
 			string ini = File.ReadAllText(IniPath);
-			Assert.Equal(33, ini.Split('\n').Count(l => l.Contains("=")));
+			Assert.Equal(34, ini.Split('\n').Count(l => l.Contains("=")));
 			Assert.Contains("[Options]", ini);
 			Assert.Contains("JpegQuality=30", ini);
 			Assert.Contains("UseSmallCover=true", ini);
 			Assert.Contains("BgFillColor=#FFFFFF", ini);
+			Assert.Contains("UnprotectStoryVitals=false", ini);
 			Assert.Contains("[Processing_v2]", ini);
 			Assert.Contains("UrlDomain=fimfiction.net", ini);
 			Assert.Contains("MatureCookieName=view_mature", ini);
@@ -49,6 +50,23 @@ namespace FimFictionConverter.Tests
 			Assert.Contains("BgFillColor=#FFFFFF", ini);
 			Assert.Contains("AddCommentsLink=true", ini);
 			Assert.Contains("UrlScheme=https", ini);
+		}
+
+		[Fact]
+		public void CompleteFileIsReadAsItIsAndNotRewritten()
+		{
+			FimFictionConverterSettings settings = new FimFictionConverterSettings(IniPath);
+			settings.UnprotectStoryVitals = true;
+			settings.WriteSettings();
+			File.WriteAllText(IniPath, File.ReadAllText(IniPath).Replace("BgFillColor=#FFFFFF", "BgFillColor=#ff8000"));
+			DateTime written = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+			File.SetLastWriteTimeUtc(IniPath, written);
+
+			FimFictionConverterSettings read = new FimFictionConverterSettings(IniPath);
+
+			Assert.True(read.UnprotectStoryVitals);
+			Assert.Equal(0xFF8000, read.BgFillColor.ToArgb() & 0xFFFFFF);
+			Assert.Equal(written, File.GetLastWriteTimeUtc(IniPath));
 		}
 
 		[Fact]

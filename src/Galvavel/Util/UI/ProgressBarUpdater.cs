@@ -28,9 +28,8 @@ namespace Galvavel.Util.UI
         /// <param name="abortStatusTester">The delegate that will test whether the process has been aborted.</param>
         public static ProgressBarUpdater GetProgressBarUpdater(ProgressBar progressBar, Label progressLabel, ProgressBarExitTester abortStatusTester)
         {
-            // Requires major 6 and minor 1 or higher, so a version 7.0 or 10.0 fails the minor
-            // test and gets the plain updater.
-            if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Version.Minor >= 1)
+            // Requires version 6.1 or higher, so a version 7.0 or 10.0 also gets the Aero updater.
+            if (Environment.OSVersion.Version >= new Version(6, 1))
                 return new ProgressBarUpdaterAero(progressBar, progressLabel, abortStatusTester);
             else
                 return new ProgressBarUpdater(progressBar, progressLabel, abortStatusTester);
