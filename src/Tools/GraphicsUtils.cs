@@ -238,17 +238,18 @@ namespace FimFictionConverter.Tools
                 ColorPalette pal = bitmap.Palette;
                 if ((bitmap.Palette.Flags & (Int32)PaletteFlags.HasAlpha) == 0)
                     return false;
-                // Find the transparent color entries, if existing.
-                List<Int32> transCols = new List<Int32>();
+                // Mark the transparent color entries, if existing, by palette index.
+                Boolean[] transCols = new Boolean[256];
+                Boolean hasTransCol = false;
                 Int32 i;
                 Color color;
                 for (i = 0; i < pal.Entries.Length; i++)
                 {
                     color = pal.Entries[i];
                     if (color.A != 255)
-                        transCols.Add(i);
+                        transCols[i] = hasTransCol = true;
                 }
-                if (transCols.Count == 0)
+                if (!hasTransCol)
                     return false;
                 Int32 bpp = Image.GetPixelFormatSize(bitmap.PixelFormat);
                 BitmapData bmd = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, bitmap.PixelFormat);
@@ -270,7 +271,7 @@ namespace FimFictionConverter.Tools
                         if (xx > imageWidth)
                             continue;
                         Byte ct = data[l];
-                        if (transCols.Contains(ct))
+                        if (transCols[ct])
                             return true;
                     }
                 }
@@ -290,12 +291,12 @@ namespace FimFictionConverter.Tools
                             continue;
                         Byte ct = data[l];
                         // check first halfbyte
-                        if (transCols.Contains((ct & 240) >> 4))
+                        if (transCols[(ct & 240) >> 4])
                             return true;
                         // skip the padding last halfbyte of odd widths
                         if ((oddWidth && xx == imageWidth))
                             continue;
-                        if (transCols.Contains(ct & 15))
+                        if (transCols[ct & 15])
                             return true;
                     }
                 }
