@@ -209,14 +209,16 @@ namespace FimFictionConverter.UI
                 storyTitle += " by " + this.m_StoryManager.Story.Author.Name;
             sfdEpubWritePath.FileName = Toolset.MakeSafeFileName(storyTitle + ".epub");
             DialogResult dlgResult = sfdEpubWritePath.ShowDialog();
+            string writePath = sfdEpubWritePath.FileName;
+            sfdEpubWritePath.Dispose();
             if (dlgResult == DialogResult.Cancel)
             {
                 return;
             }
-            string writePath = sfdEpubWritePath.FileName;
             FrmConvertToEpub frmConvert = new FrmConvertToEpub(this.m_StoryManager, writePath);
             frmConvert.StartPosition = FormStartPosition.CenterParent;
             DialogResult convertResult = frmConvert.ShowDialog(this);
+            frmConvert.Dispose();
             if (convertResult == DialogResult.Cancel)
             {
                 return;
@@ -644,6 +646,7 @@ namespace FimFictionConverter.UI
             frmStoryInfo.StartPosition = FormStartPosition.CenterParent;
             frmStoryInfo.WindowState = this.WindowState;
             frmStoryInfo.ShowDialog(this);
+            frmStoryInfo.Dispose();
             this.FillInStoryInfo(this.m_StoryManager.Story, false, false);
         }
 
@@ -664,6 +667,7 @@ namespace FimFictionConverter.UI
             frmChapterInfo.StartPosition = FormStartPosition.CenterParent;
             frmChapterInfo.WindowState = this.WindowState;
             DialogResult editResult = frmChapterInfo.ShowDialog(this);
+            frmChapterInfo.Dispose();
             if (editResult == DialogResult.Cancel)
             {
                 return;
@@ -719,6 +723,7 @@ namespace FimFictionConverter.UI
                 StartPosition = FormStartPosition.CenterParent
             };
             frmOptions.ShowDialog(this);
+            frmOptions.Dispose();
             if (frmOptions.AddNotesHasChanged)
             {
                 // Changing how notes are added changes the calculated counts, so they are
@@ -733,6 +738,7 @@ namespace FimFictionConverter.UI
                 StartPosition = FormStartPosition.CenterParent
             };
             DialogResult addResult = frmChapterAdd.ShowDialog(this);
+            frmChapterAdd.Dispose();
             if (addResult != DialogResult.OK)
             {
                 return;
@@ -802,7 +808,9 @@ namespace FimFictionConverter.UI
 
         private void tsmiVersionInfo_Click(Object sender, EventArgs e)
         {
-            new FrmAbout() { StartPosition = FormStartPosition.CenterParent }.ShowDialog(this);
+            FrmAbout frmAbout = new FrmAbout() { StartPosition = FormStartPosition.CenterParent };
+            frmAbout.ShowDialog(this);
+            frmAbout.Dispose();
         }
 
         private void btnGoToEpubFile_Click(Object sender, EventArgs e)
