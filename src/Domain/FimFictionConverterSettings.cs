@@ -303,7 +303,7 @@ namespace FimFictionConverter.Domain {
             UrlDomain = m_settings.GetStringValue(HEADER_PROCESS, KEY_URL_DOMAIN, DEF_URL_DOMAIN, out success).TrimStart('.',':','/').TrimEnd('/');
             cleanRun = cleanRun && success;
             // Slashes on both ends are removed; the default "/" therefore becomes an empty path.
-            UrlPath = m_settings.GetStringValue(HEADER_PROCESS, KEY_URL_PATH, "/", out success).Trim('/');
+            UrlPath = m_settings.GetStringValue(HEADER_PROCESS, KEY_URL_PATH, DEF_URL_PATH, out success).Trim('/');
             cleanRun = cleanRun && success;
             // A leading slash is removed from the fetch templates because they are appended after
             // the base URL, which already ends the path.

@@ -233,7 +233,7 @@ namespace FimFictionConverter.Persistence
 					this.m_UIFeedbackProvider.ShowWarningMessage("Error fetching story description!" + err);
 				return null;
 			}
-			Regex regexStoryDescr = new Regex("<div[^>]*\\s+class=\"description\"[^>]*>(.*?)<hr />(.*?</b></u></i></span></center></blockquote></p>)\\s*</div>", RegexOptions.Singleline);
+			Regex regexStoryDescr = new Regex(FimFictionConverterSettings.REGEX_HTML_FIC_DESCR, RegexOptions.Singleline);
 			Match matchStoryDescr = regexStoryDescr.Match(ficDescPage);
 			if (matchStoryDescr.Success)
 			{
@@ -246,7 +246,7 @@ namespace FimFictionConverter.Persistence
 
 			// The source link is only kept when it contains a scheme delimiter, so relative or
 			// empty hrefs never become the image source.
-			Regex regexImgSource = new Regex("<a\\b[^>]*\\bhref=\"([^\"]+)\"[^>]+\\bclass=\"source\"[^>]*>Source</a>\\s*</div>", RegexOptions.Singleline);
+			Regex regexImgSource = new Regex(FimFictionConverterSettings.REGEX_HTML_PIC_SOURCE, RegexOptions.Singleline);
 			Match matchImgSource = regexImgSource.Match(ficDescPage);
 			if (matchImgSource.Success)
 			{
@@ -515,13 +515,13 @@ namespace FimFictionConverter.Persistence
 		{
 			if (extractTitle)
 			{
-				Regex regexChapterTitle = new Regex("<a\\s+[^>]*id=\"chapter_title\"[^>]*>(.*?)</a>");
+				Regex regexChapterTitle = new Regex(FimFictionConverterSettings.REGEX_HTML_CHAPTER_TITLE);
 				Match matchChapterTitle = regexChapterTitle.Match(pageContent);
 				if (matchChapterTitle.Success)
 					chapter.Title = matchChapterTitle.Groups[1].Value;
 			}
 
-			Regex regexChapterContent = new Regex("<div id=\"chapter_container\">(.*?</b></u></i></span></center></blockquote></p>)\\s*</div>", RegexOptions.Singleline);
+			Regex regexChapterContent = new Regex(FimFictionConverterSettings.REGEX_HTML_CHAPTER_CONTENT, RegexOptions.Singleline);
 			Match matchChapterContent = regexChapterContent.Match(pageContent);
 			int contentIndex = -1;
 			if (matchChapterContent.Success)
@@ -533,7 +533,7 @@ namespace FimFictionConverter.Persistence
 			else
 				chapter.ChapterContents = String.Empty;
 
-			Regex regexNotes = new Regex("<div[^>]*\\s+class=\"authors-note\"[^>]*>\\s*<b>Author's Note:<\\/b>\\s*(.*?</b></u></i></span></center></blockquote></p>)\\s*</div>", RegexOptions.Singleline);
+			Regex regexNotes = new Regex(FimFictionConverterSettings.REGEX_HTML_CHAPTER_AUTHNOTE, RegexOptions.Singleline);
 			Match matchNotes = regexNotes.Match(pageContent);
 			if (matchNotes.Success)
 			{

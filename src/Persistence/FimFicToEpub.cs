@@ -863,7 +863,7 @@ namespace FimFictionConverter.Persistence
             info.Url = imageUrl;
             info.AltText = alt;
             // A forward slash is used because this is an href inside the book, not a disk path.
-            info.DownloadLocation = "images/" + newName;
+            info.DownloadLocation = FOLDER_IMAGES + "/" + newName;
             info.MimeType = mimetypeDetected[1];
             info.RefCode = refCode;
             this.m_ImagesByUrl.Add(imageUrl, info);

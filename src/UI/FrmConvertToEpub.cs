@@ -63,7 +63,7 @@ namespace FimFictionConverter.UI
 		private void btnBrowse_Click(object sender, EventArgs e)
 		{
 			SaveFileDialog sfd = new SaveFileDialog();
-			sfd.Filter = @"Epub books (*.epub)|*.epub|All Files|*.*";
+			sfd.Filter = FimFictionConverterSettings.FILTER_EPUB_SAVE;
 
 			string beforepath = txtEpubWritePath.Text;
 			sfd.InitialDirectory = Path.GetDirectoryName(beforepath);

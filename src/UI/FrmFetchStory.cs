@@ -199,7 +199,7 @@ namespace FimFictionConverter.UI
                 return;
             }
             SaveFileDialog sfdEpubWritePath = new SaveFileDialog();
-            sfdEpubWritePath.Filter = "Epub books (*.epub)|*.epub|All Files|*.*";
+            sfdEpubWritePath.Filter = FimFictionConverterSettings.FILTER_EPUB_SAVE;
             string storyTitle = this.m_StoryManager.Story.Title;
             // Only a colon followed by whitespace is replaced, so "Title: Part" becomes "Title -
             // Part" while "12:30" is kept.
@@ -790,9 +790,9 @@ namespace FimFictionConverter.UI
         private void tsmiAbout_Click(Object sender, EventArgs e)
         {
             StringBuilder about = new StringBuilder();
-            about.Append("Fimfic to Epub Converter").Append(' ')
+            about.Append(FimFictionConverterSettings.PROGRAM_TITLE).Append(' ')
                 .Append(FimFictionConverterSettings.PROGRAM_VERSION).Append(", created by ")
-                .Append("Galvavel").AppendLine(".")
+                .Append(FimFictionConverterSettings.PROGRAM_AUTHOR).AppendLine(".")
                 .AppendLine()
                 .AppendLine("This program was originally made purely for my own personal use.")
                 .AppendLine("If it can be of service to anyone else, feel free to use it, but it's")
