@@ -600,8 +600,6 @@ namespace FimFictionConverter.Persistence
 
         /// <summary>
         /// Builds the XHTML page skeleton with XmlWriter so that the title is XML-escaped.
-        /// CONTENT_TEMP_FOLDER supplies the attribute name "content" and BASENAME_TITLE_HTML the
-        /// element name "title".
         /// </summary>
         private string GetBasicHtmlPage(string title)
         {
@@ -617,9 +615,9 @@ namespace FimFictionConverter.Persistence
                 xml.WriteStartElement("head");
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("http-equiv","Content-Type");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, XHTML_MIMETYPE);
+                xml.WriteAttributeString("content", XHTML_MIMETYPE);
                 xml.WriteEndElement();
-                xml.WriteElementString(BASENAME_TITLE_HTML, title);
+                xml.WriteElementString("title", title);
                 xml.WriteStartElement("link");
                 xml.WriteAttributeString("rel","stylesheet");
                 xml.WriteAttributeString("type","text/css");
@@ -951,7 +949,7 @@ namespace FimFictionConverter.Persistence
                 xml.WriteAttributeString("xmlns", "dc", null, "http://purl.org/dc/elements/1.1/");
                 xml.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
                 xml.WriteAttributeString("xmlns", "opf", null, OPF_NAMESPACE);
-                xml.WriteElementString("dc", BASENAME_TITLE_HTML, "http://purl.org/dc/elements/1.1/", this.m_Story.Title);
+                xml.WriteElementString("dc", "title", "http://purl.org/dc/elements/1.1/", this.m_Story.Title);
                 xml.WriteElementString("dc", "language", "http://purl.org/dc/elements/1.1/", "en");
                 xml.WriteStartElement("dc", "identifier", "http://purl.org/dc/elements/1.1/");
                 xml.WriteAttributeString("id", "BookId");
@@ -976,7 +974,7 @@ namespace FimFictionConverter.Persistence
                     xml.WriteAttributeString("name", "cover");
                     // The value must equal the manifest id of the cover item. The cover's RefCode
                     // is BASENAME_TITLE_IMG, so they match.
-                    xml.WriteAttributeString(CONTENT_TEMP_FOLDER, BASENAME_TITLE_IMG);
+                    xml.WriteAttributeString("content", BASENAME_TITLE_IMG);
                     xml.WriteEndElement();
                 }
                 xml.WriteEndElement();
@@ -1003,7 +1001,7 @@ namespace FimFictionConverter.Persistence
 
                 xml.WriteStartElement("spine");
                 // The spine's toc attribute names the manifest id "ncx" of book.ncx.
-                xml.WriteAttributeString(BASENAME_TOC_HTML, "ncx");
+                xml.WriteAttributeString("toc", "ncx");
                 if (hasTitlePage)
                     this.WriteOpfItemRef(xml, BASENAME_TITLE_HTML);
                 if (this.m_Settings.AddSynopsisPage)
@@ -1053,23 +1051,23 @@ namespace FimFictionConverter.Persistence
                 xml.WriteStartElement("head");
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("name", "dtb:uid");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, this.m_Story.Url);
+                xml.WriteAttributeString("content", this.m_Story.Url);
                 xml.WriteEndElement();
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("name", "dtb:depth");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, "1");
+                xml.WriteAttributeString("content", "1");
                 xml.WriteEndElement();
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("name", "dtb:totalPageCount");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, "0");
+                xml.WriteAttributeString("content", "0");
                 xml.WriteEndElement();
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("name", "dtb:maxPageNumber");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, "0");
+                xml.WriteAttributeString("content", "0");
                 xml.WriteEndElement();
                 xml.WriteStartElement("meta");
                 xml.WriteAttributeString("name", "dtb:generator");
-                xml.WriteAttributeString(CONTENT_TEMP_FOLDER, FimFictionConverterSettings.PROGRAM_TITLE_FULL);
+                xml.WriteAttributeString("content", FimFictionConverterSettings.PROGRAM_TITLE_FULL);
                 xml.WriteEndElement();
                 xml.WriteEndElement();
 
@@ -1113,7 +1111,7 @@ namespace FimFictionConverter.Persistence
             xmlWriter.WriteElementString("text", label);
             xmlWriter.WriteEndElement();
 
-            xmlWriter.WriteStartElement(CONTENT_TEMP_FOLDER);
+            xmlWriter.WriteStartElement("content");
             xmlWriter.WriteAttributeString("src", contentSrc);
             xmlWriter.WriteEndElement();
 
