@@ -297,21 +297,21 @@ namespace FimFictionConverter.Domain
 		/// </summary>
 		public FimFictionStory Clone(bool cloneChapters)
 		{
-			FimFictionStory story1 = (FimFictionStory)MemberwiseClone();
-			story1.Categories = CloneCategories();
+			FimFictionStory clone = (FimFictionStory)MemberwiseClone();
+			clone.Categories = CloneCategories();
 
 			if (cloneChapters)
 			{   // These objects can get quite deep in memory, so we can actually optimize by not cloning them in certain scenarios.
-				story1.Chapters = CloneChapters();
+				clone.Chapters = CloneChapters();
 			}
 			else
 			{
 				// The clone and the original share the same chapter array, so changing a chapter
 				// through either one changes both.
-				story1.Chapters = Chapters;
+				clone.Chapters = Chapters;
 			}
 
-			return story1;
+			return clone;
 		}
 		public Dictionary<string, bool> CloneCategories()
 		{

@@ -358,25 +358,25 @@ namespace FimFictionConverter.Persistence
 				this.m_FeedbackProvider.FinishProgress();
 			{
 				/* Story word count */
-				int total2 = 0;
+				int storyWords = 0;
 				foreach (FimFictionStoryChapter chapter in m_StoryInfo.Chapters)
-					total2 += chapter.CalculatedWords;
-				m_StoryInfo.CalculatedWords = total2;
+					storyWords += chapter.CalculatedWords;
+				m_StoryInfo.CalculatedWords = storyWords;
 			}
 		}
 
 		public FimFictionStoryChapter GetChapterFromUrl(string url, string password)
 		{
-			int chapternum;
+			int chapterId;
 			// A bare number is taken directly as a chapter id; otherwise the id is read from a
 			// chapter URL.
-			if (!Int32.TryParse(url, out chapternum))
-				chapternum = this.GetIdFromUrl(url, true);
+			if (!Int32.TryParse(url, out chapterId))
+				chapterId = this.GetIdFromUrl(url, true);
 			FimFictionStoryChapter chapter = null;
 			bool fromTestData = false;
 			int chapterNumber = 1;
 			HttpSession session = null;
-			if (chapternum == -1)
+			if (chapterId == -1)
 			{
 				int storyId = -1;
 				// Input such as "123/4" is read as story id and 1-based chapter number.
@@ -456,7 +456,7 @@ namespace FimFictionConverter.Persistence
 			{
 				/* No good... can't retrieve according to number without story ID. */
 				chapter = new FimFictionStoryChapter();
-				chapter.Id = chapternum;
+				chapter.Id = chapterId;
 				chapter.Title = null;
 			}
 			// The title is only scraped from the page when the chapter was built from a bare id,
@@ -617,9 +617,9 @@ namespace FimFictionConverter.Persistence
 			outputHtml = Regex.Replace(outputHtml, "<p\\b([^<>]*)><blockquote\\b([^<>]*)>(.*?)</blockquote></p>", "<blockquote$2><p$1>$3</p></blockquote>");
 
 			/* Fix youtube video objects */
-			string f = "<div class=\"youtube_container\"><iframe\\b[^\\\"]*\\bsrc=\"https?://(?:www\\.)?youtube\\.com/embed/([^?\"]+)\"[^>]*></iframe><span class=\"link\"><a href=\"([^\"]*)\">Youtube Video</a></div>";
-			string l = "<img src=\"http://img.youtube.com/vi/$1/hqdefault.jpg\" /><br /><a href=\"$2\">$2</a>";
-			outputHtml = Regex.Replace(outputHtml, f, l);
+			string youtubeFind = "<div class=\"youtube_container\"><iframe\\b[^\\\"]*\\bsrc=\"https?://(?:www\\.)?youtube\\.com/embed/([^?\"]+)\"[^>]*></iframe><span class=\"link\"><a href=\"([^\"]*)\">Youtube Video</a></div>";
+			string youtubeReplace = "<img src=\"http://img.youtube.com/vi/$1/hqdefault.jpg\" /><br /><a href=\"$2\">$2</a>";
+			outputHtml = Regex.Replace(outputHtml, youtubeFind, youtubeReplace);
 
 			/* Fix up quote tags */
 			outputHtml = FixBleedingHtmlTags(outputHtml, this.Settings.UseStandardQuotes);
@@ -715,8 +715,8 @@ namespace FimFictionConverter.Persistence
 				return input;
 			StringBuilder output = new StringBuilder();
 			int startIndex = 0;
-			Regex regexPostedBy = new Regex("<a\\s+([^>]*)>", RegexOptions.IgnoreCase);
-			for (Match match = regexPostedBy.Match(input); match.Success; match = match.NextMatch())
+			Regex regexLinkTag = new Regex("<a\\s+([^>]*)>", RegexOptions.IgnoreCase);
+			for (Match match = regexLinkTag.Match(input); match.Success; match = match.NextMatch())
 			{
 				string startTag = match.Groups[1].Value;
 				Match matchUrl = Regex.Match(startTag, "href=\"([^\"]*?)\"");
@@ -1035,8 +1035,8 @@ namespace FimFictionConverter.Persistence
 			* 1,200 is then 1 and 200. 1-2 is 1 and 2. 12:30 is 12 and 30. Prevents dates and times raising words.  */
 			htmlText = PrepareForWordCount(htmlText);
 			// A word is any run of letters or digits; punctuation and spaces split words.
-			MatchCollection word_mc = Regex.Matches(htmlText, "(?:\\p{L}|[0-9])+");
-			return word_mc.Count;
+			MatchCollection wordMatches = Regex.Matches(htmlText, "(?:\\p{L}|[0-9])+");
+			return wordMatches.Count;
 		}
 
 		public static string FlattenHtmlText(string htmlText)

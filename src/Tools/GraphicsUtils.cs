@@ -34,14 +34,14 @@ namespace FimFictionConverter.Tools
         {
             // Copies the raw pixel data, so the clone has no link to the source file or stream.
             Bitmap clonedImage = new Bitmap(sourceImage.Width, sourceImage.Height, sourceImage.PixelFormat);
-            BitmapData bitmapData = sourceImage.LockBits(new Rectangle(0, 0, sourceImage.Width, sourceImage.Height), ImageLockMode.ReadOnly, sourceImage.PixelFormat);
-            BitmapData bitmapData2 = clonedImage.LockBits(new Rectangle(0, 0, sourceImage.Width, sourceImage.Height), ImageLockMode.WriteOnly, clonedImage.PixelFormat);
+            BitmapData sourceData = sourceImage.LockBits(new Rectangle(0, 0, sourceImage.Width, sourceImage.Height), ImageLockMode.ReadOnly, sourceImage.PixelFormat);
+            BitmapData clonedData = clonedImage.LockBits(new Rectangle(0, 0, sourceImage.Width, sourceImage.Height), ImageLockMode.WriteOnly, clonedImage.PixelFormat);
             // Assumes both locks use the same stride, which holds because size and pixel format
             // are equal. A negative stride from a bottom-up image would make the length negative
             // and nothing would be copied.
-            CopyMemory(bitmapData2.Scan0, bitmapData.Scan0, bitmapData.Stride * bitmapData.Height);
-            sourceImage.UnlockBits(bitmapData);
-            clonedImage.UnlockBits(bitmapData2);
+            CopyMemory(clonedData.Scan0, sourceData.Scan0, sourceData.Stride * sourceData.Height);
+            sourceImage.UnlockBits(sourceData);
+            clonedImage.UnlockBits(clonedData);
             // Indexed formats get the source's palette, since a new bitmap has the default one.
             if ((sourceImage.PixelFormat & PixelFormat.Indexed) != 0)
                 clonedImage.Palette = sourceImage.Palette;

@@ -42,11 +42,11 @@ namespace FimFictionConverter.UI
 
 			m_Newchapter = new FimFictionStoryChapter();
 			int chapterId = -1;
-			foreach (var w in m_StoryManager.Story.Chapters)
+			foreach (var chapter in m_StoryManager.Story.Chapters)
 			{
 				// The new Id ends below every existing Id and is never above -1. For example, Ids
 				// 3, 5 and -2 give -3.
-				chapterId = Math.Min(chapterId, w.Id - 1);
+				chapterId = Math.Min(chapterId, chapter.Id - 1);
 			}
 			m_Newchapter.Id = chapterId;
 
@@ -119,16 +119,16 @@ namespace FimFictionConverter.UI
 
 		private void btnLoadChapter_Click(object sender, EventArgs e)
 		{
-			FrmDownloadChapter f = new FrmDownloadChapter(m_StoryManager);
-			f.StartPosition = FormStartPosition.CenterParent;
+			FrmDownloadChapter frmDownload = new FrmDownloadChapter(m_StoryManager);
+			frmDownload.StartPosition = FormStartPosition.CenterParent;
 
-			DialogResult r = f.ShowDialog(this);
-			f.Dispose();
-			if (r != DialogResult.OK) return;
+			DialogResult downloadResult = frmDownload.ShowDialog(this);
+			frmDownload.Dispose();
+			if (downloadResult != DialogResult.OK) return;
 
 			// The downloaded chapter replaces the placeholder entirely, including its Id. The
 			// title stays editable, and OK overwrites it.
-			m_Newchapter = f.Chapter;
+			m_Newchapter = frmDownload.Chapter;
 			txtNewChapter.Text = m_Newchapter.Title;
 		}
 

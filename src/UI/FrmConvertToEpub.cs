@@ -78,7 +78,7 @@ namespace FimFictionConverter.UI
 			txtEpubWritePath.Text = EpubWritePath;
 		}
 
-		private void frmOptions_FormClosing(object sender, FormClosingEventArgs e)
+		private void frmConvertToEpub_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			// A close without a known reason is refused, while user and system closes go through.
 			if (e.CloseReason == CloseReason.None)
@@ -106,13 +106,13 @@ namespace FimFictionConverter.UI
 
 		private void lblOnlyNeeded_Click(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			FrmEditChapterInfo f = new FrmEditChapterInfo(m_StoryManager, 0, true);
-			if (Owner != null) f.Size = new System.Drawing.Size(Owner.Width, Owner.Height);
-			f.StartPosition = FormStartPosition.CenterParent;
-			f.WindowState = WindowState;
+			FrmEditChapterInfo frmChapterInfo = new FrmEditChapterInfo(m_StoryManager, 0, true);
+			if (Owner != null) frmChapterInfo.Size = new System.Drawing.Size(Owner.Width, Owner.Height);
+			frmChapterInfo.StartPosition = FormStartPosition.CenterParent;
+			frmChapterInfo.WindowState = WindowState;
 
-			f.ShowDialog(this);
-			f.Dispose();
+			frmChapterInfo.ShowDialog(this);
+			frmChapterInfo.Dispose();
 		}
 
 		protected override void Dispose(bool disposing)
@@ -265,7 +265,7 @@ namespace FimFictionConverter.UI
 			MaximizeBox = false;
 			Name = "FrmConvertToEpub";
 			Text = "EPUB conversion";
-			FormClosing += frmOptions_FormClosing;
+			FormClosing += frmConvertToEpub_FormClosing;
 			ResumeLayout(false);
 			PerformLayout();
 		}
