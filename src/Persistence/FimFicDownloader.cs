@@ -72,10 +72,7 @@ namespace FimFictionConverter.Persistence
 				bool fromTestData = this.IsTest(ref storyId);
 				FimFictionStory prevStory = this.m_StoryInfo;
 				this.m_StoryInfo = this.LoadStoryInfo(storyId, fromTestData);
-				if
-				(
-					this.m_AbortAll
-				)
+				if (this.m_AbortAll)
 				{
 					// Clearing the abort flag before returning lets the next load start; the
 					// previously loaded story is restored so an aborted load leaves the old state
@@ -157,7 +154,7 @@ namespace FimFictionConverter.Persistence
 			{
 				response = FimFictionResponse.GetResponse(storyJson);
 			}
-			catch (System.Runtime.Serialization.SerializationException e)
+			catch (System.Runtime.Serialization.SerializationException)
 			{
 				// The raw response is written next to the application before rethrowing, so a
 				// response that fails to parse can be inspected.
@@ -426,7 +423,7 @@ namespace FimFictionConverter.Persistence
 				{
 					response = FimFictionResponse.GetResponse(storyJson);
 				}
-				catch (System.Runtime.Serialization.SerializationException e)
+				catch (System.Runtime.Serialization.SerializationException)
 				{
 					return null;
 				}
@@ -557,7 +554,7 @@ namespace FimFictionConverter.Persistence
 				if (matchPosted.Success)
 				{
 					// The data-time value is taken as Unix seconds from 1970-01-01.
-					System.DateTime chapterDate = new System.DateTime(1970, 1, 1).AddSeconds(Convert.ToInt64(matchPosted.Groups[1].Value));
+					DateTime chapterDate = new DateTime(1970, 1, 1).AddSeconds(Convert.ToInt64(matchPosted.Groups[1].Value));
 					if (chapterDate < chapter.DatePublished || chapter.DatePublished == DateTime.MinValue)
 						chapter.DatePublished = chapterDate;
 				}

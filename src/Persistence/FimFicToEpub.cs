@@ -178,8 +178,7 @@ namespace FimFictionConverter.Persistence
                         nrOfMatches++;
                 }
             }
-            double result = nrOfMatches / nrOfChapters;
-            return result;
+            return nrOfMatches / nrOfChapters;
         }
 
         /// <summary>
@@ -194,7 +193,6 @@ namespace FimFictionConverter.Persistence
             Match prev = res;
             int curp = 1;
             int totlen = res.Success ? res.Index + res.Length : 0;
-            totlen = res.Success ? res.Index + res.Length : 0;
             while (curp < paragraphs && totlen < charCutOff && res.Success)
             {
                 prev = res;
@@ -1195,7 +1193,7 @@ namespace FimFictionConverter.Persistence
             else if (e.EventType == ZipProgressEventType.Saving_AfterWriteEntry)
             {
                 if (!e.CurrentEntry.IsDirectory)
-                    this.m_FeedbackProvider.IncrementProgress((int)e.CurrentEntry.UncompressedSize);
+                    this.m_FeedbackProvider.IncrementProgress(e.CurrentEntry.UncompressedSize);
             }
         }
 

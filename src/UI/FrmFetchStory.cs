@@ -16,7 +16,7 @@ using FimFictionConverter.Persistence;
 using FimFictionConverter.Properties;
 using FimFictionConverter.Tools;
 using Galvavel.Util.UI;
-// FimFictionConverter.UI.FrmFetchStory
+
 namespace FimFictionConverter.UI
 {
     public partial class FrmFetchStory : Form, FimFicDownloaderFeedbackProvider
@@ -282,7 +282,6 @@ namespace FimFictionConverter.UI
 
         private void UpdateWordCountThreadFunc(Action continueOperation)
         {
-            Action selectionChanged = null;
             if (!this.m_Exiting)
             {
                 // allowCancel is false here, so the Cancel button stays disabled while word counts
@@ -307,7 +306,7 @@ namespace FimFictionConverter.UI
                 {
                     // Runs the selection handler on the UI thread so the chapter detail labels
                     // show the freshly calculated counts.
-                    this.lstChapters.Invoke(selectionChanged ?? (selectionChanged = () => this.lstChapters_SelectedIndexChanged(null, null)));
+                    this.lstChapters.Invoke(new Action(() => this.lstChapters_SelectedIndexChanged(null, null)));
                 }
             }
             if (!this.m_Exiting)
@@ -695,7 +694,7 @@ namespace FimFictionConverter.UI
         {
             // Character 13 is Enter. Handling it stops the beep and triggers the same action as
             // the button.
-            if (e.KeyChar == 13)
+            if (e.KeyChar == '\r')
             {
                 e.Handled = true;
                 btnLoadStory.PerformClick();
@@ -704,7 +703,7 @@ namespace FimFictionConverter.UI
 
         private void lstChapters_KeyPress(Object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == 13)
+            if (e.KeyChar == '\r')
             {
                 e.Handled = true;
                 this.lstChapters_DoubleClick(sender, e);
